@@ -1,0 +1,14 @@
+using UnityEngine;
+
+public class CameraManager : MonoBehaviour
+{
+    void Start()
+    {
+        
+    }
+
+    void Update()
+    {
+        
+    }
+}
