@@ -134,11 +134,16 @@ public class GameManager : MonoBehaviour
         // Intensities change only through this copy, and only while tweens are running.
         if (isTweening)
         {
-            globalLight.intensity = globalLightIntensityTween;
-            overheadLight.intensity = overheadLightIntensityTween;
-            whiteUILight.intensity = whiteUILightIntensityTween;
-            blackUILight.intensity = blackUILightIntensityTween;
+            ApplyLightIntensityTweens();
         }
+    }
+
+    private void ApplyLightIntensityTweens()
+    {
+        globalLight.intensity = globalLightIntensityTween;
+        overheadLight.intensity = overheadLightIntensityTween;
+        whiteUILight.intensity = whiteUILightIntensityTween;
+        blackUILight.intensity = blackUILightIntensityTween;
     }
 
     public void PlayIntro()
@@ -167,10 +172,12 @@ public class GameManager : MonoBehaviour
 
     public void ShowMainMenu()
     {
+        canvasRoot.DOAnchorPos(Vector2.zero, canvasRevealTime).SetEase(canvasRevealEase);
     }
 
     public void HideMainMenu()
     {
+        canvasRoot.DOAnchorPos(canvasHiddenPosition, canvasRevealTime).SetEase(canvasHideEase);
     }
 
     public void IlluminateScene()
@@ -183,6 +190,8 @@ public class GameManager : MonoBehaviour
         DOTween.To(() => overheadLightIntensityTween, x => overheadLightIntensityTween = x, overheadLightIntensity, introLightTime).SetEase(introLightEaseLighten);
         DOTween.To(() => whiteUILightIntensityTween, x => whiteUILightIntensityTween = x, whiteUILightIntensity, introLightTime).SetEase(introLightEaseLighten);
         DOTween.To(() => blackUILightIntensityTween, x => blackUILightIntensityTween = x, blackUILightIntensity, introLightTime).SetEase(introLightEaseLighten).OnComplete(() => {
+            // The last tween step ends the copying, so its end values are applied here.
+            ApplyLightIntensityTweens();
             isTweening = false;
             // The flip box is only allowed after the last light tween ends. All four tweens use
             // introLightTime, so they finish together.
@@ -201,7 +210,10 @@ public class GameManager : MonoBehaviour
         DOTween.To(() => globalLightIntensityTween, x => globalLightIntensityTween = x, 0, introLightTime).SetEase(introLightEaseDarken);
         DOTween.To(() => overheadLightIntensityTween, x => overheadLightIntensityTween = x, 0, introLightTime).SetEase(introLightEaseDarken);
         DOTween.To(() => whiteUILightIntensityTween, x => whiteUILightIntensityTween = x, 0, introLightTime).SetEase(introLightEaseDarken);
-        DOTween.To(() => blackUILightIntensityTween, x => blackUILightIntensityTween = x, 0, introLightTime).SetEase(introLightEaseDarken).OnComplete(() => isTweening = false);
+        DOTween.To(() => blackUILightIntensityTween, x => blackUILightIntensityTween = x, 0, introLightTime).SetEase(introLightEaseDarken).OnComplete(() => {
+            ApplyLightIntensityTweens();
+            isTweening = false;
+        });
         isTweening = true;
     }
 
@@ -253,7 +265,7 @@ public class GameManager : MonoBehaviour
             // * startDelay, so with startDelay 0.1 slot 3 starts 0.3 s after slot 0.
             creature.SetDockPosition(tileHolster.dockedCardPositions[i].localPosition);
             creature.transform.localPosition = tileHolster.hiddenCardPositions[i].localPosition;
-            creature.transform.DOLocalMoveX(tileHolster.dockedCardPositions[0].localPosition.x, tileHolster.showHideTime).SetEase(tileHolster.showTilesEase).SetDelay(i * tileHolster.startDelay);
+            creature.transform.DOLocalMoveX(tileHolster.dockedCardPositions[i].localPosition.x, tileHolster.showHideTime).SetEase(tileHolster.showTilesEase).SetDelay(i * tileHolster.startDelay);
         }
     }
 
