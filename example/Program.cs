@@ -39,14 +39,44 @@ public static class Program
         string argument = words.Length > 1 ? words[1] : null;
         string rest = words.Length > 2 ? words[2] : null;
         int frames = 1;
-        switch (words[0])
+        try
+        {
+            frames = Act(words[0], argument, rest, line, output);
+        }
+        catch (Exception exception)
+        {
+            // As in the editor's console: the error is shown and the game goes on.
+            output.WriteLine("Error: " + exception.Message);
+        }
+        if (frames == 0)
+        {
+            output.WriteLine(Usage);
+            return;
+        }
+        for (int i = 0; i < frames; i++)
+        {
+            EngineHost.Frame(FrameStep);
+        }
+        if (words[0] == "show")
+        {
+            Show(argument, output);
+        }
+    }
+
+    /// <summary>
+    /// Does what the command sets up and returns how many frames it runs, 0 for an unknown command.
+    /// </summary>
+    private static int Act(string command, string argument, string rest, string line, TextWriter output)
+    {
+        int frames = 1;
+        switch (command)
         {
             case "move" when rest != null:
                 EngineHost.mousePosition = new Vector3(Number(argument), Number(rest), 0);
                 break;
             case "down":
             case "up":
-                EngineHost.mouseButton = words[0] == "down";
+                EngineHost.mouseButton = command == "down";
                 break;
             case "scroll" when argument != null:
                 EngineHost.mouseScrollDelta = new Vector2(0, Number(argument));
@@ -74,17 +104,9 @@ public static class Program
             case "show":
                 break;
             default:
-                output.WriteLine(Usage);
-                return;
+                return 0;
         }
-        for (int i = 0; i < frames; i++)
-        {
-            EngineHost.Frame(FrameStep);
-        }
-        if (words[0] == "show")
-        {
-            Show(argument, output);
-        }
+        return frames;
     }
 
     private static float Number(string text) => float.Parse(text, CultureInfo.InvariantCulture);

@@ -128,7 +128,7 @@ public class GameTests
         Do(MoveTo(card.transform.position), "down", MoveTo(Cell(1, 0)));
         Assert.True(GrabManager.IsGrabbing(card));
         Assert.True(EmptyTileAt(1, 0).spriteRendererAnimator.GetBool("IsHovering"));
-        Assert.Null(EmptyTileAt(2, 0).clickCollider.enabled ? "available" : null);
+        Assert.False(EmptyTileAt(2, 0).GetIsAvailable());
 
         Do("up");
         Assert.Equal(new Vector2(1, 0), card.GetGridPosition());
