@@ -158,6 +158,21 @@ namespace UnityEngine
         public Quaternion localRotation = Quaternion.identity;
         public Vector3 localScale = Vector3.one;
 
+        /// <summary>Degrees from 0 to 360, the inverse of Quaternion.Euler.</summary>
+        public Vector3 localEulerAngles
+        {
+            get
+            {
+                Quaternion q = localRotation;
+                double x = Math.Asin(Math.Clamp(2 * (q.w * q.x - q.y * q.z), -1, 1));
+                double y = Math.Atan2(2 * (q.w * q.y + q.x * q.z), 1 - 2 * (q.x * q.x + q.y * q.y));
+                double z = Math.Atan2(2 * (q.w * q.z + q.x * q.y), 1 - 2 * (q.x * q.x + q.z * q.z));
+                return new Vector3(Degrees(x), Degrees(y), Degrees(z));
+            }
+        }
+
+        private static float Degrees(double radians) => (float)((radians * 180 / Math.PI + 360) % 360);
+
         private Transform parentTransform;
         internal readonly List<Transform> children = new List<Transform>();
 

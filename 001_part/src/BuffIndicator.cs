@@ -53,7 +53,7 @@ public class BuffIndicator : MonoBehaviour
         if (immediately)
         {
             textMeshPro.transform.localScale = Vector2.zero;
-            hoverLight.intensity = 0;
+            hoverLight.intensity = lightIntensity = 0;
         }
         else
         {

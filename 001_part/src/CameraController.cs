@@ -49,7 +49,7 @@ public class CameraController : MonoBehaviour
                 positionLastFrame = Camera.main.ScreenToWorldPoint(Input.mousePosition);
                 if (Input.mouseScrollDelta.y != 0)
                 {
-                    if (Mathf.Sign(Input.mouseScrollDelta.y) != Mathf.Sign(targetOrthographicPosition))
+                    if (Mathf.Sign(Input.mouseScrollDelta.y) != Mathf.Sign(Camera.main.orthographicSize - targetOrthographicPosition))
                     {
                         targetOrthographicPosition = Camera.main.orthographicSize;
                     }

@@ -107,7 +107,7 @@ public class Creature : Tile
         creatureAnimator.SetBool(kIsWhite, creatureSide == CreatureSide.White);
         // The yaw picks which face shows, and the animator bool is set so later triggers start
         // from the matching state.
-        flipTransform.localRotation = Quaternion.Euler(new Vector3(flipTransform.localRotation.x, creatureSide == CreatureSide.White ? whiteRotation : blackRotation, flipTransform.localRotation.z));
+        flipTransform.localRotation = Quaternion.Euler(new Vector3(flipTransform.localEulerAngles.x, creatureSide == CreatureSide.White ? whiteRotation : blackRotation, flipTransform.localEulerAngles.z));
     }
 
     public void SetLandType(Land.LandType landType)

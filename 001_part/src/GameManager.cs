@@ -184,7 +184,7 @@ public class GameManager : MonoBehaviour
     {
         isTweeningCamera = true;
         Camera.main.DOOrthoSize(cameraData.maxCameraSize, introLightTime).SetEase(introLightEaseLighten);
-        Camera.main.transform.DOMove(cameraGamePosition, introLightTime).SetEase(introLightEaseLighten).OnComplete(()=> isTweeningCamera = true);
+        Camera.main.transform.DOMove(cameraGamePosition, introLightTime).SetEase(introLightEaseLighten).OnComplete(()=> isTweeningCamera = false);
 
         DOTween.To(() => globalLightIntensityTween, x => globalLightIntensityTween = x, globalLightIntensity, introLightTime).SetEase(introLightEaseLighten);
         DOTween.To(() => overheadLightIntensityTween, x => overheadLightIntensityTween = x, overheadLightIntensity, introLightTime).SetEase(introLightEaseLighten);
@@ -205,7 +205,7 @@ public class GameManager : MonoBehaviour
     {
         isTweeningCamera = true;
         Camera.main.DOOrthoSize(cameraData.minCameraSize, introLightTime).SetEase(introLightEaseDarken);
-        Camera.main.transform.DOMove(cameraMenuPosition, introLightTime).SetEase(introLightEaseLighten).OnComplete(() => isTweeningCamera = true);
+        Camera.main.transform.DOMove(cameraMenuPosition, introLightTime).SetEase(introLightEaseDarken).OnComplete(() => isTweeningCamera = true);
 
         DOTween.To(() => globalLightIntensityTween, x => globalLightIntensityTween = x, 0, introLightTime).SetEase(introLightEaseDarken);
         DOTween.To(() => overheadLightIntensityTween, x => overheadLightIntensityTween = x, 0, introLightTime).SetEase(introLightEaseDarken);
