@@ -15,11 +15,11 @@ public class CameraController : MonoBehaviour
     private float boundsRight;
     private float boundsLeft;
     private Vector2 positionLastFrame;
-    private float targetOrthographicPosition;
+    private float targetOrthographicSize;
 
     private void Awake()
     {
-        targetOrthographicPosition = Camera.main.orthographicSize;
+        targetOrthographicSize = Camera.main.orthographicSize;
         // Pan bounds come from the starting position at maximum zoom. A camera at (0,0) with max
         // 10 and aspect 1.6 may show y −10..10 and x −16..16.
         boundsTop = Camera.main.transform.position.y + cameraData.maxCameraSize;
@@ -49,15 +49,15 @@ public class CameraController : MonoBehaviour
                 positionLastFrame = Camera.main.ScreenToWorldPoint(Input.mousePosition);
                 if (Input.mouseScrollDelta.y != 0)
                 {
-                    if (Mathf.Sign(Input.mouseScrollDelta.y) != Mathf.Sign(Camera.main.orthographicSize - targetOrthographicPosition))
+                    if (Mathf.Sign(Input.mouseScrollDelta.y) != Mathf.Sign(Camera.main.orthographicSize - targetOrthographicSize))
                     {
-                        targetOrthographicPosition = Camera.main.orthographicSize;
+                        targetOrthographicSize = Camera.main.orthographicSize;
                     }
 
                     // Scrolling up shrinks the size, which zooms in; the target stays within the
                     // data's min and max.
-                    targetOrthographicPosition = Mathf.Clamp(
-                        targetOrthographicPosition - (Input.mouseScrollDelta.y * scrollSpeed),
+                    targetOrthographicSize = Mathf.Clamp(
+                        targetOrthographicSize - (Input.mouseScrollDelta.y * scrollSpeed),
                         cameraData.minCameraSize,
                         cameraData.maxCameraSize
                     );
@@ -70,17 +70,17 @@ public class CameraController : MonoBehaviour
         {
             // While the camera is tweened elsewhere, the target follows the current size so the
             // lerp does not pull it back afterwards.
-            targetOrthographicPosition = Camera.main.orthographicSize;
+            targetOrthographicSize = Camera.main.orthographicSize;
         }
     }
 
     private void LerpToOrthographicSize()
     {
-        if (Camera.main.orthographicSize != targetOrthographicPosition)
+        if (Camera.main.orthographicSize != targetOrthographicSize)
         {
             // Each frame closes scrollLerpSpeed × deltaTime of the remaining gap, so the approach
             // slows near the target.
-            Camera.main.orthographicSize = Mathf.Lerp(Camera.main.orthographicSize, targetOrthographicPosition, scrollLerpSpeed * Time.deltaTime);
+            Camera.main.orthographicSize = Mathf.Lerp(Camera.main.orthographicSize, targetOrthographicSize, scrollLerpSpeed * Time.deltaTime);
             // Zooming out widens the view, which can carry it past the bounds.
             CorrectBounds();
         }
