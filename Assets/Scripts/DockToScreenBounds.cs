@@ -49,32 +49,32 @@ public class DockToScreenBounds : MonoBehaviour
     {
         // Vertical extent after sprite and dock scaling; the centre sits half of it inside the top
         // edge so the panel meets the screen edge.
-        var width = dockingSprite.sprite.bounds.size.y * dockingSprite.transform.localScale.y * dockingTransform.localScale.y;
+        var height = dockingSprite.sprite.bounds.size.y * dockingSprite.transform.localScale.y * dockingTransform.localScale.y;
         float topViewSpaceWorldEdge = Camera.main.transform.position.y + Camera.main.orthographicSize;
-        SetPosition(new Vector3(Camera.main.transform.position.x, topViewSpaceWorldEdge - (width / 2), transform.position.z));
+        SetPosition(new Vector3(Camera.main.transform.position.x, topViewSpaceWorldEdge - (height / 2), transform.position.z));
     }
 
     private void DockBottom()
     {
-        var width = dockingSprite.sprite.bounds.size.y * dockingSprite.transform.localScale.y * dockingTransform.localScale.y;
+        var height = dockingSprite.sprite.bounds.size.y * dockingSprite.transform.localScale.y * dockingTransform.localScale.y;
         float bottomViewSpaceWorldEdge = Camera.main.transform.position.y - Camera.main.orthographicSize;
-        SetPosition(new Vector3(Camera.main.transform.position.x, bottomViewSpaceWorldEdge + (width / 2), transform.position.z));
+        SetPosition(new Vector3(Camera.main.transform.position.x, bottomViewSpaceWorldEdge + (height / 2), transform.position.z));
     }
 
     private void DockLeft()
     {
         // Horizontal extent. With camera x 0, size 5 and aspect 2 the left edge is −10, so a panel
         // 3 wide is centred at −8.5.
-        var height = dockingSprite.sprite.bounds.size.x * dockingSprite.transform.localScale.x * dockingTransform.localScale.x;
+        var width = dockingSprite.sprite.bounds.size.x * dockingSprite.transform.localScale.x * dockingTransform.localScale.x;
         float leftViewSpaceWorldEdge = Camera.main.transform.position.x - Camera.main.orthographicSize * Camera.main.aspect;
-        SetPosition(new Vector3(leftViewSpaceWorldEdge + (height / 2), Camera.main.transform.position.y, transform.position.z));
+        SetPosition(new Vector3(leftViewSpaceWorldEdge + (width / 2), Camera.main.transform.position.y, transform.position.z));
     }
     
     private void DockRight()
     {
-        var height = dockingSprite.sprite.bounds.size.x * dockingSprite.transform.localScale.x * dockingTransform.localScale.x;
+        var width = dockingSprite.sprite.bounds.size.x * dockingSprite.transform.localScale.x * dockingTransform.localScale.x;
         float rightViewSpaceWorldEdge = Camera.main.transform.position.x + Camera.main.orthographicSize * Camera.main.aspect;
-        SetPosition(new Vector3(rightViewSpaceWorldEdge - (height / 2), Camera.main.transform.position.y, transform.position.z));
+        SetPosition(new Vector3(rightViewSpaceWorldEdge - (width / 2), Camera.main.transform.position.y, transform.position.z));
     }
 
     private void SetPosition(Vector3 newPosition)
