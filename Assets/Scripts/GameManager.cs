@@ -471,7 +471,7 @@ public class GameManager : MonoBehaviour
         }
     }
 
-    public static Color GetMomumentBuffColor()
+    public static Color GetMonumentBuffColor()
     {
         if (instance != null)
         {
