@@ -160,10 +160,10 @@ public class Creature : Tile
     /// Every edge gets the same buff total: a base top of 3 next to two matching lands of buff 1
     /// reads 5.
     /// </summary>
-    public int GetPowerValue(Creature.CreatureEdge side)
+    public int GetPowerValue(Creature.CreatureEdge edge)
     {
         var powerValue = 0;
-        switch (side)
+        switch (edge)
         {
             case Creature.CreatureEdge.Top:
                 powerValue = creaturePowers.top;

@@ -40,11 +40,11 @@ public class CreatureGenerator : MonoBehaviour
     /// </summary>
     private void GenerateValues(ref Creature.CreaturePowers creaturePowers, int totalPower, int minPowerValue, int maxPowerValue)
     {
-        var creatureList = new List<string>() { "up", "down", "left", "right" };
+        var unsetEdges = new List<string>() { "up", "down", "left", "right" };
         // Every edge is set exactly once, in random order.
-        while (creatureList.Count > 0)
+        while (unsetEdges.Count > 0)
         {
-            string selection = creatureList[Random.Range(0, creatureList.Count)];
+            string selection = unsetEdges[Random.Range(0, unsetEdges.Count)];
             // Integer Random.Range excludes its upper bound, so this draw gives min..max−1.
             int amount = Random.Range(minPowerValue, maxPowerValue);
             switch (selection)
@@ -62,7 +62,7 @@ public class CreatureGenerator : MonoBehaviour
                     creaturePowers.right = amount;
                     break;
             }
-            creatureList.Remove(selection);
+            unsetEdges.Remove(selection);
         }
 
         // One random edge at a time then moves by 1 toward the total. Raising stops at max and
