@@ -5,7 +5,7 @@ using UnityEngine.Experimental.Rendering.Universal;
 using UnityEngine.UI;
 
 /// <summary>
-/// Word-count text plus a hover light that grow in together when shown and shrink away when hidden.
+/// Buff amount text plus a hover light that grow in together when shown and shrink away when hidden.
 /// </summary>
 public class BuffIndicator : MonoBehaviour
 {
